@@ -1,8 +1,6 @@
 using XLabs.Forms.Mvvm;
 using XLabs.Ioc;
-using XLabs.Platform;
 using XLabs.Platform.Mvvm;
-using XLabs.Platform.Services.Media;
 using Xamarin.Forms;
 using GallaLor.Resx;
 

@@ -5,7 +5,6 @@ using Xamarin.Forms;
 using XLabs.Forms.Mvvm;
 using XLabs.Platform.Device;
 using System.Collections.Generic;
-using CysaNia.Models;
 using PCLCrypto;
 using System.Text;
 

@@ -1,6 +1,5 @@
 using System.Net.Http;
 using Newtonsoft.Json;
-using GallaLor.PCL.Helper;
 
 namespace GallaLor
 {

@@ -8,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 using System.Runtime.CompilerServices;
 using GallaLor.Utils;
-using GallaLor.PCL.Helper;
 
 namespace GallaLor
 {

@@ -5,10 +5,7 @@ using Xamarin.Forms;
 using XLabs.Forms.Mvvm;
 using XLabs.Ioc;
 using XLabs.Platform.Device;
-using XLabs.Forms;
 using XLabs.Platform.Services;
-using XLabs.Platform.Services.Media;
-using XLabs.Platform.Services.Geolocation;
 
 namespace GallaLor
 {

@@ -4,7 +4,6 @@ using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using Android.Views.Animations;
 using Android.Views.InputMethods;
 using Android.Widget;
 using GallaLor;

@@ -1,4 +1,7 @@
 using XLabs.Platform.Device;
+using GallaLor.Droid;
+
+[assembly: Xamarin.Forms.Dependency(typeof(DisplayExtension))]
 
 namespace GallaLor.Droid
 {

@@ -2,6 +2,9 @@ using System;
 using Android.Content;
 using Android.Preferences;
 using Xamarin.Forms;
+using GallaLor.Droid;
+
+[assembly: Dependency(typeof(SimpleStorage_Android))]
 
 namespace GallaLor.Droid
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Text;
 using Xamarin.Forms;
-using GallaLor.PCL.Helper;
-using GallaLor.PCL.DataAccess.Classi;
 
 namespace GallaLor.Utils
 {

@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 
 using Xamarin.Forms;
 
-using GallaLor.PCL.Helper;
 
 namespace GallaLor.Utils
 {

@@ -98,7 +98,7 @@ namespace GallaLor.Droid.Services{
 		{
 			get
 			{
-				return Device.OS == TargetPlatform.iOS ? "iOS" : "Andorid";
+				return Device.OS == TargetPlatform.iOS ? "iOS" : "Android";
 			}
 		}
 
