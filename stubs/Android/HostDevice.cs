@@ -216,8 +216,18 @@ namespace AndroidHost
 		/// <summary>Runs an action on the main thread, then everything it set going, until the app is idle.</summary>
 		public void Run(Action action)
 		{
+			var outer = SynchronizationContext.Current;
 			SynchronizationContext.SetSynchronizationContext(context);
 			mainThread = Thread.CurrentThread;
+			try {
+				RunUntilIdle(action);
+			} finally {
+				SynchronizationContext.SetSynchronizationContext(outer);
+			}
+		}
+
+		void RunUntilIdle(Action action)
+		{
 			Execute(action);
 			var deadline = Stopwatch.StartNew();
 			while (deadline.Elapsed < TimeSpan.FromSeconds(40)) {
