@@ -283,8 +283,11 @@ namespace AndroidHost
 				appeared.Remove(gone);
 				gone.SendDisappearing();
 			}
-			foreach (var page in shown.Where(p => appeared.Add(p)))
+			foreach (var page in shown.Where(p => appeared.Add(p))) {
+				// Pages with a platform show their alerts at once instead of keeping them pending.
+				page.IsPlatformEnabled = true;
 				page.SendAppearing();
+			}
 		}
 
 		void EnsureRenderer(VisualElement element)

@@ -39,7 +39,7 @@ namespace AndroidHost
 			}
 		}
 
-		int errorsShown;
+		int urisShown, callsShown, errorsShown;
 
 		/// <summary>The screen as text: header, content, open alert, what the device was asked to do, errors.</summary>
 		public string Screen()
@@ -49,13 +49,13 @@ namespace AndroidHost
 				shot.Line(0, "AVVISO: " + Dialogs[0].Message + " " + string.Join(" ", Dialogs[0].Buttons.Select(b => "<" + b.Text + ">")));
 			if (alerts.Count > 0)
 				shot.Line(0, "AVVISO «" + alerts[0].Title + "» " + alerts[0].Message + (alerts[0].Accept != null ? " <" + alerts[0].Accept + ">" : string.Empty) + " <" + alerts[0].Cancel + ">");
-			foreach (var uri in OpenedUris)
+			foreach (var uri in OpenedUris.Skip(urisShown))
 				shot.Line(0, "aperto: " + uri);
-			foreach (var number in Dialled)
+			foreach (var number in Dialled.Skip(callsShown))
 				shot.Line(0, "chiamata: " + number);
 			foreach (var error in Errors.Skip(errorsShown))
 				shot.Line(0, "ERRORE: " + error.GetBaseException().Message);
-			errorsShown = Errors.Count;
+			(urisShown, callsShown, errorsShown) = (OpenedUris.Count, Dialled.Count, Errors.Count);
 			return shot.Text.ToString();
 		}
 
