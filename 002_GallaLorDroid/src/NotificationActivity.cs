@@ -3,6 +3,7 @@ using Android.Content.PM;
 using Android.Content;
 using Android.OS;
 using GallaLor;
+using Xamarin.Forms;
 
 namespace GallaLor.Droid
 {
@@ -20,6 +21,8 @@ namespace GallaLor.Droid
 
 		protected override void OnCreate(Bundle bundle){
 			base.OnCreate(bundle);
+			// SessionObject reaches the app's storage, which needs Forms even when a link starts the app.
+			Forms.Init(this, bundle);
 			// DataString is null when there is no data URI.
 			SessionObject.Instance.OpenUrl = Intent.DataString;
 			this.StartActivity (typeof(MainActivity));
