@@ -112,6 +112,7 @@ namespace GallaLor
 		{
 			Xamarin.Forms.MessagingCenter.Unsubscribe<RootPage>(this, MessagingName());
 			Xamarin.Forms.MessagingCenter.Unsubscribe<object>(this, "openInformativa");
+			Xamarin.Forms.MessagingCenter.Unsubscribe<object>(this, "openLoginPanel");
 		}
 
 		#region Page overrides 

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
-using System.Threading.Tasks;
 using Xamarin.Forms;
 using XLabs.Forms.Mvvm;
 
@@ -14,7 +13,7 @@ namespace GallaLor
 	{
 		public ObservableCollection<ListItemCollection> Gruppi { get; } = new ObservableCollection<ListItemCollection>();
 
-		public async Task CaricaVetrina()
+		public async void CaricaVetrina()
 		{
 			MessagingCenter.Send<ViewModel, bool>(this, LPMessages.SET_IS_BUSY, true);
 			var response = await PHttpClient.Instance.GetRequestAsync<List<CarItem>>(ConfigProperties.Draralin_Vetrina, null);

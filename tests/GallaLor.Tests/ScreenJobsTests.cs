@@ -275,5 +275,18 @@ namespace GallaLor.Tests
 				Assert.False(LoginView.IsValidEmailAddress("anna neri@example.com"));
 			}
 		}
+
+		[Fact]
+		public void OpenLoginPanelMessageOpensOneProfileEachTime()
+		{
+			using (var phone = Phone.Started()) {
+				var sender = new object();
+				phone.Device.Run(() => MessagingCenter.Send(sender, "openLoginPanel"));
+				Assert.IsType<LoginView>(Shown);
+				Assert.Contains("[Golf 1.6 TDI — 13.500 €]", phone.Do("back"));
+				phone.Device.Run(() => MessagingCenter.Send(sender, "openLoginPanel"));
+				Assert.Equal(2, ((NavigationPage)Root.Detail).Navigation.NavigationStack.Count);
+			}
+		}
 	}
 }
