@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Reflection;
 using System.Security.Cryptography;
+using System.Security.Cryptography.X509Certificates;
 using System.Threading.Tasks;
 using GallaLor.Droid;
 using GallaLor.Droid.Services;
@@ -18,7 +19,12 @@ namespace GallaLor.Tests
 		[Fact]
 		public void StartShowsTheMenuAndTheCarsGroupedByMake()
 		{
+			var busy = new System.Collections.Generic.List<bool>();
+			var subscriber = new object();
+			MessagingCenter.Subscribe<XLabs.Forms.Mvvm.ViewModel, bool>(subscriber, LPMessages.SET_IS_BUSY, (s, value) => busy.Add(value));
 			using (var phone = Phone.Started()) {
+				MessagingCenter.Unsubscribe<XLabs.Forms.Mvvm.ViewModel, bool>(subscriber, LPMessages.SET_IS_BUSY);
+				Assert.Equal(new[] { true, false }, busy);
 				Assert.IsType<MainActivity>(phone.Device.Top);
 				var home = phone.Do("screen");
 				Assert.Contains("GallaLor usato\n    Fiat\n      [Panda 1.2 Easy — 7.900 €]\n      [500 1.0 Hybrid — 11.200 €]\n    Volkswagen\n      [Golf 1.6 TDI — 13.500 €]\n", home);
@@ -142,6 +148,20 @@ namespace GallaLor.Tests
 				Assert.Equal((1080d, 1920d), (info.DeviceScreenWidth, info.DeviceScreenHeight));
 				Assert.Equal((360f, 640f, 3f), (DeviceManager.getWidth(), DeviceManager.getHeight(), DeviceManager.getDensity()));
 				Assert.Equal("file:///android_asset", DependencyService.Get<IBaseUrl>().Get());
+			}
+		}
+
+		[Fact]
+		public void OnlyTheDealersCertificatesAreTrusted()
+		{
+			using (var phone = Phone.Started())
+			using (var key = RSA.Create(2048)) {
+				X509Certificate2 Certificate(string subject) => new CertificateRequest(subject, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1).CreateSelfSigned(DateTimeOffset.Now, DateTimeOffset.Now.AddDays(1));
+				var callback = System.Net.ServicePointManager.ServerCertificateValidationCallback;
+
+				Assert.True(callback(null, Certificate("CN=www.gallalor.it"), null, System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch));
+				Assert.False(callback(null, Certificate("CN=www.example.com"), null, System.Net.Security.SslPolicyErrors.None));
+				Assert.False(callback(null, null, null, System.Net.Security.SslPolicyErrors.None));
 			}
 		}
 	}

@@ -135,5 +135,16 @@ namespace GallaLor.Tests
 			Assert.Equal(Resx.AppResources.ERRGENERICO, BaseResponseModel.ErrorMessage("err005"));
 			Assert.Equal(Resx.AppResources.ERRGENERICO, BaseResponseModel.ErrorMessage("ERR011"));
 		}
+
+		[Fact]
+		public async Task CustomerPostGivesTheModelOrNothing()
+		{
+			var fields = new Dictionary<string, string> { ["n"] = "Anna", ["c"] = "Neri", ["e"] = "anna@example.com", ["t"] = "333" };
+
+			var answer = await PHttpClient.Instance.PostCustomerRequestAsync<VetrinaRichiediResponseModel>(ConfigProperties.Draralin_RichiediInfo, fields);
+			Assert.Equal(string.Empty, answer.ErrCode);
+			using (Server.Data("esito.json", "{\"Result\":\"KO\"}"))
+				Assert.Null(await PHttpClient.Instance.PostCustomerRequestAsync<VetrinaRichiediResponseModel>("esito", fields));
+		}
 	}
 }
