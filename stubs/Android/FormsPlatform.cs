@@ -148,7 +148,6 @@ namespace Xamarin.Forms.Platform.Android
 		protected void LoadApplication(Application application)
 		{
 			FormsApplication = application ?? throw new ArgumentNullException(nameof(application));
-			HostDevice.Current.ShowApplication(this);
 		}
 	}
 

@@ -10,8 +10,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
-using System.Text;
-using System.Text.Json;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Xml.Linq;
@@ -142,10 +140,6 @@ namespace AndroidHost
 				Activities.Clear();
 			});
 			MessagingCenter.Unsubscribe<Page, AlertArguments>(this, Page.AlertSignalName);
-		}
-
-		internal void ShowApplication(FormsApplicationActivity activity)
-		{
 		}
 
 		// Resources and layouts.

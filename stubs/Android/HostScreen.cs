@@ -1,8 +1,6 @@
 // The host device's screen: walks what is shown (Forms pages or an activity's views), makes renderers, loads web
 // views, and prints it with what can be tapped and typed into.
 using System;
-using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;

@@ -388,18 +388,20 @@ namespace Android.Widget
 
 		public int Count => items.Count;
 
-		/// <summary>Raised by NotifyDataSetChanged and NotifyDataSetInvalidated.</summary>
-		public event EventHandler DataSetChanged;
-
 		public T GetItem(int position) => items[position];
 
 		public void Clear() => items.Clear();
 
 		public void AddAll(ICollection<T> collection) => items.AddRange(collection);
 
-		public void NotifyDataSetChanged() => DataSetChanged?.Invoke(this, EventArgs.Empty);
+		// The host reads the adapter each time it draws the list.
+		public void NotifyDataSetChanged()
+		{
+		}
 
-		public void NotifyDataSetInvalidated() => DataSetChanged?.Invoke(this, EventArgs.Empty);
+		public void NotifyDataSetInvalidated()
+		{
+		}
 
 		public virtual View GetView(int position, View convertView, ViewGroup parent) => new TextView(parent.Context) { Text = items[position]?.ToString() };
 	}
