@@ -16,9 +16,10 @@ namespace Xamarin
 {
 	public static class FormsMaps
 	{
-		public static bool IsInitialized { get; private set; }
-
-		public static void Init(global::Android.Content.Context context, global::Android.OS.Bundle bundle) => IsInitialized = true;
+		// Maps are not shown on the device stand-in.
+		public static void Init(global::Android.Content.Context context, global::Android.OS.Bundle bundle)
+		{
+		}
 	}
 }
 

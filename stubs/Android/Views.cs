@@ -417,8 +417,9 @@ namespace Android.Widget
 		/// <summary>Called with the row's position and view when a row is tapped.</summary>
 		public Action<View, int> ItemClick { get; set; }
 
-		public int ScrollPosition { get; private set; }
-
-		public void SmoothScrollToPositionFromTop(int position, int offset) => ScrollPosition = position;
+		// The host prints every row, so there is no scrolling to keep.
+		public void SmoothScrollToPositionFromTop(int position, int offset)
+		{
+		}
 	}
 }
