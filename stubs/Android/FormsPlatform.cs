@@ -125,7 +125,7 @@ namespace Xamarin.Forms
 
 			public Color GetNamedColor(string name) => Color.Default;
 
-			public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => new HttpClient().GetStreamAsync(uri);
+			public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken) => HostDevice.HttpWatcher.Unwatched(() => new HttpClient().GetStreamAsync(uri));
 
 			public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 

@@ -213,6 +213,7 @@ namespace AndroidHost
 			var outer = SynchronizationContext.Current;
 			SynchronizationContext.SetSynchronizationContext(context);
 			mainThread = Thread.CurrentThread;
+			HttpWatcher.Forget();
 			try {
 				RunUntilIdle(action);
 			} finally {
@@ -230,7 +231,7 @@ namespace AndroidHost
 				Execute(() => Render(null));
 				if (queue.Count > 0)
 					continue;
-				var busy = HttpWatcher.InFlight > 0 || TickerRunning || pendingTimers > 0;
+				var busy = HttpWatcher.Busy || TickerRunning || pendingTimers > 0;
 				if (queue.TryTake(out var late, busy ? 20 : 60))
 					Execute(late);
 				else if (!busy)
@@ -307,7 +308,7 @@ namespace AndroidHost
 			try {
 				var html = url.StartsWith("file:///android_asset/")
 					? File.ReadAllText(Path.Combine(appDir, "Assets", url.Substring("file:///android_asset/".Length)))
-					: new HttpClient().GetStringAsync(url).GetAwaiter().GetResult();
+					: HttpWatcher.Unwatched(() => new HttpClient().GetStringAsync(url)).GetAwaiter().GetResult();
 				var title = Regex.Match(html, "<title>(.*?)</title>", RegexOptions.Singleline).Groups[1].Value;
 				var body = Regex.Replace(Regex.Replace(html, "<title>.*?</title>", string.Empty, RegexOptions.Singleline), "<[^>]+>", " ");
 				text = "«" + title + "» " + Regex.Replace(body, "\\s+", " ").Trim();

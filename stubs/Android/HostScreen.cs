@@ -9,6 +9,7 @@ using System.Reflection;
 using System.Text;
 using System.Text.Json;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Widget;
@@ -256,20 +257,45 @@ namespace AndroidHost
 				this.host = host;
 			}
 
-			public override void Post(SendOrPostCallback d, object state) => host.Post(() => d(state));
+			public override void Post(SendOrPostCallback d, object state)
+			{
+				if (!host.IsMainThread)
+					HttpWatcher.Continued();
+				host.Post(() => d(state));
+			}
 
 			public override void Send(SendOrPostCallback d, object state) => d(state);
 		}
 
-		/// <summary>Counts the HTTP requests in flight, from HttpClient's diagnostic events.</summary>
-		class HttpWatcher : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+		/// <summary>Counts the app's HTTP requests in flight, from HttpClient's diagnostic events, and
+		/// keeps the app busy after each response until a continuation is posted back (two seconds at most).</summary>
+		internal class HttpWatcher : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
 		{
+			static readonly AsyncLocal<bool> hostRequest = new AsyncLocal<bool>();
 			static int inFlight;
+			static int unposted;
+			static long lastStop;
 			static IDisposable subscription;
 
-			public static int InFlight => inFlight;
+			public static bool Busy => Volatile.Read(ref inFlight) > 0 || (Volatile.Read(ref unposted) > 0 && Environment.TickCount64 - Interlocked.Read(ref lastStop) < 2000);
 
 			public static void Start() => subscription = subscription ?? DiagnosticListener.AllListeners.Subscribe(new HttpWatcher());
+
+			/// <summary>Runs a request of the host itself, which the app does not wait for.</summary>
+			public static Task<T> Unwatched<T>(Func<Task<T>> request) => Task.Run(() => {
+				hostRequest.Value = true;
+				return request();
+			});
+
+			/// <summary>Forgets the responses of requests made outside a run.</summary>
+			public static void Forget() => Volatile.Write(ref unposted, 0);
+
+			public static void Continued()
+			{
+				int seen;
+				while ((seen = Volatile.Read(ref unposted)) > 0 && Interlocked.CompareExchange(ref unposted, seen - 1, seen) != seen) {
+				}
+			}
 
 			public void OnNext(DiagnosticListener listener)
 			{
@@ -279,10 +305,18 @@ namespace AndroidHost
 
 			public void OnNext(KeyValuePair<string, object> value)
 			{
+				if (hostRequest.Value)
+					return;
 				if (value.Key == "System.Net.Http.HttpRequestOut.Start")
 					Interlocked.Increment(ref inFlight);
-				else if (value.Key == "System.Net.Http.HttpRequestOut.Stop")
+				else if (value.Key == "System.Net.Http.HttpRequestOut.Stop") {
 					Interlocked.Decrement(ref inFlight);
+					// A response that comes back on the main thread goes on there, with nothing posted.
+					if (Current?.IsMainThread != true) {
+						Interlocked.Exchange(ref lastStop, Environment.TickCount64);
+						Interlocked.Increment(ref unposted);
+					}
+				}
 			}
 
 			public void OnCompleted()
