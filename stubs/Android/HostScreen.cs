@@ -2,7 +2,7 @@
 // views, and prints it with what can be tapped and typed into.
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -267,19 +267,19 @@ namespace AndroidHost
 			public override void Send(SendOrPostCallback d, object state) => d(state);
 		}
 
-		/// <summary>Counts the app's HTTP requests in flight, from HttpClient's diagnostic events, and
-		/// keeps the app busy after each response until a continuation is posted back (two seconds at most).</summary>
-		internal class HttpWatcher : IObserver<DiagnosticListener>, IObserver<KeyValuePair<string, object>>
+		/// <summary>Counts the app's HTTP requests in flight, from HttpClient's events, and keeps the app
+		/// busy after each response until a continuation is posted back (two seconds at most).</summary>
+		internal class HttpWatcher : EventListener
 		{
 			static readonly AsyncLocal<bool> hostRequest = new AsyncLocal<bool>();
 			static int inFlight;
 			static int unposted;
 			static long lastStop;
-			static IDisposable subscription;
+			static HttpWatcher listener;
 
 			public static bool Busy => Volatile.Read(ref inFlight) > 0 || (Volatile.Read(ref unposted) > 0 && Environment.TickCount64 - Interlocked.Read(ref lastStop) < 2000);
 
-			public static void Start() => subscription = subscription ?? DiagnosticListener.AllListeners.Subscribe(new HttpWatcher());
+			public static void Start() => listener = listener ?? new HttpWatcher();
 
 			/// <summary>Runs a request of the host itself, which the app does not wait for.</summary>
 			public static Task<T> Unwatched<T>(Func<Task<T>> request) => Task.Run(() => {
@@ -297,19 +297,20 @@ namespace AndroidHost
 				}
 			}
 
-			public void OnNext(DiagnosticListener listener)
+			// HttpClient writes RequestStart on the caller's thread, before any of its handlers runs.
+			protected override void OnEventSourceCreated(EventSource source)
 			{
-				if (listener.Name == "HttpHandlerDiagnosticListener")
-					listener.Subscribe(this);
+				if (source.Name == "System.Net.Http")
+					EnableEvents(source, EventLevel.Informational);
 			}
 
-			public void OnNext(KeyValuePair<string, object> value)
+			protected override void OnEventWritten(EventWrittenEventArgs e)
 			{
 				if (hostRequest.Value)
 					return;
-				if (value.Key == "System.Net.Http.HttpRequestOut.Start")
+				if (e.EventName == "RequestStart")
 					Interlocked.Increment(ref inFlight);
-				else if (value.Key == "System.Net.Http.HttpRequestOut.Stop") {
+				else if (e.EventName == "RequestStop") {
 					Interlocked.Decrement(ref inFlight);
 					// A response that comes back on the main thread goes on there, with nothing posted.
 					if (Current?.IsMainThread != true) {
@@ -317,14 +318,6 @@ namespace AndroidHost
 						Interlocked.Increment(ref unposted);
 					}
 				}
-			}
-
-			public void OnCompleted()
-			{
-			}
-
-			public void OnError(Exception error)
-			{
 			}
 		}
 

@@ -47,6 +47,7 @@ namespace GallaLor.Tests
 		/// <summary>Replaces a data file for the length of a test.</summary>
 		public static IDisposable Data(string name, string content)
 		{
+			Start();
 			var path = Path.Combine(DataDir, name);
 			var old = File.Exists(path) ? File.ReadAllText(path) : null;
 			File.WriteAllText(path, content);
