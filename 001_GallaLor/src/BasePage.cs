@@ -132,13 +132,16 @@ namespace GallaLor
 
 		/// <summary>
 		/// Page content is kept while isDetail is set, which openLoginPanel does before pushing the
-		/// login view, so it is still there when the user navigates back.
+		/// login view, so it is still there when the user navigates back. Otherwise it is cleared
+		/// and built again on the next appearing.
 		/// </summary>
 		protected override void OnDisappearing()
 		{
 			if(!isDetail)
 			{
 				_layout.Children.Clear();
+				_contentCreated = false;
+				Content = null;
 			}
 			base.OnDisappearing();
 			GC.Collect();
@@ -204,8 +207,8 @@ namespace GallaLor
 
 		private void CreateContent ()
 		{
-			// Runs once per page; if Content is already set, nothing is built and nothing is added
-			// to _layout.
+			// Runs while the page has no content; if Content is already set, nothing is built and
+			// nothing is added to _layout.
 			if (Content == null) {
 				_layout = new RelativeLayout { 
 					VerticalOptions = LayoutOptions.FillAndExpand, 
@@ -306,7 +309,15 @@ namespace GallaLor
 
 				var response = await PHttpClient.Instance.PostRequestAsync<VetrinaRichiediResponseModel> (ConfigProperties.Draralin_RichiediInfo, args, ConfigProperties.NO_AUTH);
 
-				var data = response.data;
+				var data = response.data as VetrinaRichiediResponseModel;
+				// A failed request has already sent its alert from PHttpClient; a refusal shows the
+				// server's error.
+				if (response.Status != GenericResponse.StatusCode.OK)
+					return;
+				if (data == null || data.Status != Models.BaseResponseModel.StatusCode.OK || !string.IsNullOrEmpty (data.ErrCode)) {
+					await DisplayAlert ("Attenzione !!", Models.BaseResponseModel.ErrorMessage (data?.ErrCode), "OK");
+					return;
+				}
 				await DisplayAlert ("Attenzione !!", "Richiesta inviata", "OK");
 		}
 

@@ -23,6 +23,8 @@ namespace GallaLor
 			if (response.Status != GenericResponse.StatusCode.OK) {
 				return;
 			}
+			// A rebuilt page loads the cars again, so the old groups go first.
+			Gruppi.Clear();
 			var auto = response.data as List<CarItem>;
 			if (auto == null || auto.Count == 0) {
 				MessagingCenter.Send<ViewModel, string>(this, LPMessages.ALERT_DATI_NON_PRESENTI, "Nessuna vettura disponibile al momento.");

@@ -231,9 +231,17 @@ namespace GallaLor
                 tmpDictBody.Add("o", " ");
 
                 GenericResponse vetrinaDetailRichiestaInviataResponse = await PHttpClient.Instance.PostRequestAsync<VetrinaRichiediResponseModel>(ConfigProperties.Draralin_RichiediInfo, tmpDictBody, ConfigProperties.NO_AUTH);
-                Object odataOggetto = vetrinaDetailRichiestaInviataResponse.data;
-                
-                // Success is reported without inspecting the response. The page is then popped.
+                VetrinaRichiediResponseModel odataOggetto = vetrinaDetailRichiestaInviataResponse.data as VetrinaRichiediResponseModel;
+
+                // A failed request has already sent its alert from PHttpClient; a refusal shows the
+                // server's error and the page stays open. Otherwise the page is popped.
+                if (vetrinaDetailRichiestaInviataResponse.Status != GenericResponse.StatusCode.OK)
+                    return;
+                if (odataOggetto == null || odataOggetto.Status != Models.BaseResponseModel.StatusCode.OK || !String.IsNullOrEmpty(odataOggetto.ErrCode))
+                {
+                    await DisplayAlert("Attenzione !!", Models.BaseResponseModel.ErrorMessage(odataOggetto?.ErrCode), "OK");
+                    return;
+                }
                 await DisplayAlert("Richiesta Informazioni", "Richiesta inviata.", "OK");
 
                 this.annullaUserData();
@@ -354,7 +362,9 @@ namespace GallaLor
 			infoPolizzaLayout.Opacity = 1;
             await infoPolizzaLayout.FadeTo(0, 300, Easing.SinOut);
             infoPolizzaLayout.IsVisible = false;
-			
+			// The panel that OpenInformativa added goes, leaving only the close strip.
+			while (infoPolizzaLayout.Children.Count > 1)
+				infoPolizzaLayout.Children.RemoveAt (1);
 		}
 		
 		private void OpenInformativa () {
@@ -424,12 +434,12 @@ namespace GallaLor
 			
 			//ragione sociale
 			RagioneSocialeEntry = new CustomEntryRenderer() { Style = entryStyle , IsVisible = false };
-			RagioneSocialeEntry.NextElement = EmailEntry;
 			RagioneSocialeEntry.Text = "-";
 			RagioneSocialeEntry.Completed += (object sender, EventArgs e) => { EmailEntry.Focus(); };
 
 			//Email Controls
 			EmailEntry = new CustomEntryRenderer() { Style = entryStyle , Keyboard = Keyboard.Email };
+			RagioneSocialeEntry.NextElement = EmailEntry;
 			EmailEntry.Completed += (object sender, EventArgs e) => { TelefonoEntry.Focus(); };
 			
 			//Telefono Controls

@@ -284,9 +284,11 @@ namespace GallaLor
 						}
 						catch (Exception ex)
 						{
-							// Status stays OK here while data holds a message string instead of a
-							// T, so callers cannot rely on the type of data.
+							// data then holds a message string instead of a T, so the response is
+							// marked as failed and the alert is sent.
 							response.data = "Messaggio errore drappato : " + ex.Message;
+							response.Status = GenericResponse.StatusCode.INTERNAL_ERROR;
+							MessagingCenter.Send<PHttpClient>(this, LPMessages.ALERT_SERVIZI_KO);
 						}
 					}
 				}
@@ -325,11 +327,13 @@ namespace GallaLor
 
 			GenericResponse response = new GenericResponse();
 
-			// Authorization is only ever removed here, never set, so an authorised fetch sends
-			// whatever header the previous call left.
 			if (requiredAuth == ConfigProperties.NO_AUTH)
 			{
 				client.DefaultRequestHeaders.Remove("Authorization");
+			}
+			else
+			{
+				this.client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", SessionObject.Instance.BasicToken);
 			}
 
 			long inizio = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;

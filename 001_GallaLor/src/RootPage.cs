@@ -487,6 +487,7 @@ namespace GallaLor
 
 			MessagingCenter.Unsubscribe<object,int> (this, "clearAllegato");
 			MessagingCenter.Unsubscribe<object,int> (this, "clearAllegatoFromTraccia");
+			MessagingCenter.Unsubscribe<ViewModel,bool> (this, LPMessages.SET_IS_BUSY);
 
 		}
 	}

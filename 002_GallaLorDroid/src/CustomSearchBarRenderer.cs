@@ -59,7 +59,7 @@ namespace GallaLor.Droid
 				magImage.LayoutParameters = new LinearLayout.LayoutParams(0, 0);
 
 			}
-			searchView.SetBackgroundResource(2130837749);
+			searchView.SetBackgroundResource(Resource.Drawable.search_bar_background);
 		}
 
 

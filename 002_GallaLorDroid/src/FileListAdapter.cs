@@ -44,7 +44,7 @@ namespace GallaLor.Droid
 
 			if (convertView == null) {
 				returnView = _context.GetLayoutInflater ().Inflate (Resource.Layout.file_row_item, parent, false);
-				viewHolder = new FileListRowViewHolder (returnView.FindViewById<TextView>(2131361907), returnView.FindViewById<ImageView>(Resource.Id.fileImage));
+				viewHolder = new FileListRowViewHolder (returnView.FindViewById<TextView>(Resource.Id.fileName), returnView.FindViewById<ImageView>(Resource.Id.fileImage));
 				returnView.Tag = viewHolder;
 			} else {
 				// Will only come here if there are enough items to create scrolling view

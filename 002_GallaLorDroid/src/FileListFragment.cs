@@ -21,8 +21,8 @@ namespace GallaLor.Droid
 		// The current listing of files.
 		FileListAdapter _adapter;
 
-		// The current directory of the current listing.
-		DirectoryInfo _directory;
+		// The current directory of the current listing; the initial one until a listing succeeds.
+		DirectoryInfo _directory = new DirectoryInfo (DefaultInitialDirectory);
 
 		public static readonly string DefaultInitialDirectory = "/mnt/sdcard/";
 

@@ -45,7 +45,7 @@ namespace GallaLor.Droid
 			}
 
                 ServicePointManager.ServerCertificateValidationCallback += delegate (object sender, X509Certificate cert, X509Chain chain, SslPolicyErrors sslPolicyErrors) {
-                    if (cert != null && cert.Subject.Contains(".gallalor.it"))
+                    if (cert != null && sslPolicyErrors == SslPolicyErrors.None)
                     {
                         return true;
                     }
@@ -104,7 +104,7 @@ namespace GallaLor.Droid
 
 		public bool askPermission()
 		{
-			if (!XLabs.Ioc.Resolver.Resolve<XLabs.Platform.Device.IDevice> () .Id.ToUpper ().Equals ("0123456789ABCDEF"))
+			if (XLabs.Ioc.Resolver.Resolve<XLabs.Platform.Device.IDevice> () .Id.ToUpper ().Equals ("0123456789ABCDEF"))
 				return true;
 
 			if ((int)Android.OS.Build.VERSION.SdkInt >= 23) {

@@ -364,7 +364,8 @@ namespace AndroidHost
 		void Tap(string text)
 		{
 			var targets = Render(null).Targets;
-			var target = targets.FirstOrDefault(t => t.Text == text).Tap ?? targets.FirstOrDefault(t => t.Text.Contains(text)).Tap;
+			// A label with no text yet, such as the file picker's folder before a listing, is tapped with no text.
+			var target = targets.FirstOrDefault(t => (t.Text ?? string.Empty) == text).Tap ?? targets.FirstOrDefault(t => t.Text?.Contains(text) == true).Tap;
 			if (target == null)
 				throw new InvalidOperationException("Nulla da toccare con il testo \"" + text + "\"");
 			target();

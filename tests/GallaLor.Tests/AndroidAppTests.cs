@@ -134,6 +134,9 @@ namespace GallaLor.Tests
 
 				await PHttpClient.Instance.GetRequestAsync<ConfigModel.RootObject>(ConfigProperties.Draralin_Contatti, null);
 				Assert.Null(PHttpClient.Instance.Client.DefaultRequestHeaders.Authorization);
+
+				await PHttpClient.Instance.GetByteArrayAsync("garanzia.html", requiredAuth: true);
+				Assert.Equal("Basic YW5uYTpwd2Q=", PHttpClient.Instance.Client.DefaultRequestHeaders.Authorization?.ToString());
 			}
 		}
 
@@ -152,15 +155,15 @@ namespace GallaLor.Tests
 		}
 
 		[Fact]
-		public void OnlyTheDealersCertificatesAreTrusted()
+		public void OnlyCertificatesWithoutErrorsAreTrusted()
 		{
 			using (var phone = Phone.Started())
 			using (var key = RSA.Create(2048)) {
 				X509Certificate2 Certificate(string subject) => new CertificateRequest(subject, key, HashAlgorithmName.SHA256, RSASignaturePadding.Pkcs1).CreateSelfSigned(DateTimeOffset.Now, DateTimeOffset.Now.AddDays(1));
 				var callback = System.Net.ServicePointManager.ServerCertificateValidationCallback;
 
-				Assert.True(callback(null, Certificate("CN=www.gallalor.it"), null, System.Net.Security.SslPolicyErrors.RemoteCertificateNameMismatch));
-				Assert.False(callback(null, Certificate("CN=www.example.com"), null, System.Net.Security.SslPolicyErrors.None));
+				Assert.False(callback(null, Certificate("CN=www.gallalor.it"), null, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
+				Assert.True(callback(null, Certificate("CN=www.example.com"), null, System.Net.Security.SslPolicyErrors.None));
 				Assert.False(callback(null, null, null, System.Net.Security.SslPolicyErrors.None));
 			}
 		}

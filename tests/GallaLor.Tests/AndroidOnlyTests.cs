@@ -16,7 +16,8 @@ namespace GallaLor.Tests
 			extras.PutInt("arg1", 7);
 			extras.PutBoolean("arg2", true);
 			phone.Device.StartByName("gallalor.droid.FilePickerActivity", extras);
-			phone.Do("tap " + folder);
+			if (folder != null)
+				phone.Do("tap " + folder);
 			return phone;
 		}
 
@@ -81,6 +82,18 @@ namespace GallaLor.Tests
 			} finally {
 				Directory.Delete(root, true);
 			}
+
+			var sdcard = FileListFragment.DefaultInitialDirectory.TrimEnd('/');
+			Directory.Move(sdcard, sdcard + "-" + name);
+			try {
+				using (var phone = PickFile(null)) {
+					Assert.Contains("AVVISO: Non si dispone delle autorizzazioni necessarie per accedere al contenuto della cartella \"/mnt/sdcard/\". <OK>", phone.Do("screen"));
+					phone.Do("answer OK");
+					Assert.StartsWith("    (folder)\n    [/mnt/]\n", phone.Do("tap"));
+				}
+			} finally {
+				Directory.Move(sdcard + "-" + name, sdcard);
+			}
 		}
 
 		[Fact]
@@ -114,14 +127,15 @@ namespace GallaLor.Tests
 		}
 
 		[Fact]
-		public void PermissionsAreAskedOnlyOnTheEmulatorWithoutThem()
+		public void PermissionsAreAskedWithoutThemExceptOnTheEmulator()
 		{
 			using (var phone = Phone.Started()) {
 				var main = (MainActivity)phone.Device.Top;
+				phone.Device.Serial = "0123456789abcdef";
 				Assert.True(main.askPermission());
 				Assert.Empty(phone.Device.PermissionRequests);
 
-				phone.Device.Serial = "0123456789abcdef";
+				phone.Device.Serial = "R58M12ABCDE";
 				Assert.False(main.askPermission());
 				Assert.Equal(3, phone.Device.PermissionRequests.Single().RequestCode);
 				main.permissionWrite();
@@ -148,7 +162,6 @@ namespace GallaLor.Tests
 
 				var view = (Android.Widget.SearchView)phone.Device.RendererOf(search).NativeControl;
 				Assert.False(view.IconifiedByDefault);
-				Assert.Equal(2130837749, view.Background.Id);
 				Assert.Equal(Resource.Drawable.search_bar_background, view.Background.Id);
 				var text = (Android.Widget.TextView)view.FindViewById(16909226);
 				Assert.Equal((Android.Graphics.Color.Black, Android.Graphics.Color.Gray, 16f, Android.Views.TextAlignment.Center), (text.TextColor.Value, text.HintTextColor.Value, text.TextSize, text.TextAlignment));

@@ -120,9 +120,13 @@ namespace GallaLor.Tests
 				Assert.Equal(GenericResponse.StatusCode.INTERNAL_ERROR, empty.Status);
 			}
 			var refused = await PHttpClient.Instance.PostRequestAsync<VetrinaRichiediResponseModel>("http://127.0.0.1:1/richiediInfo", null, ConfigProperties.NO_AUTH);
-
 			Assert.Null(refused.data);
-			Assert.Equal(new[] { LPMessages.ALERT_SERVIZI_KO, LPMessages.ALERT_SERVIZI_KO }, seen);
+			using (Server.Data("esito.json", "[\"KO\"]")) {
+				var notTheModel = await PHttpClient.Instance.PostRequestAsync<VetrinaRichiediResponseModel>("esito", null, ConfigProperties.NO_AUTH);
+				Assert.Equal(GenericResponse.StatusCode.INTERNAL_ERROR, notTheModel.Status);
+			}
+
+			Assert.Equal(new[] { LPMessages.ALERT_SERVIZI_KO, LPMessages.ALERT_SERVIZI_KO, LPMessages.ALERT_SERVIZI_KO }, seen);
 			MessagingCenter.Unsubscribe<PHttpClient>(subscriber, LPMessages.ALERT_SERVIZI_KO);
 			MessagingCenter.Unsubscribe<PHttpClient>(subscriber, LPMessages.NO_CONNESSIONE);
 		}

@@ -83,6 +83,15 @@ namespace GallaLor.Tests
 				phone.Do("type 3 anna@example.com");
 				phone.Do("type 4 3331234567");
 				phone.Do("tap immagine checkbox_unselected.png");
+				Server.Stop();
+				try {
+					Assert.Contains("AVVISO «Attenzione» " + Resx.AppResources.ERRGENERICO + " <OK>", phone.Do("tap invia"));
+					var unsent = phone.Do("answer OK");
+					Assert.DoesNotContain("Richiesta inviata", unsent);
+					Assert.Contains("[invia]", unsent);
+				} finally {
+					Server.Start();
+				}
 				var requests = Server.Requests().Length;
 
 				Assert.Contains("AVVISO «Richiesta Informazioni» Richiesta inviata. <OK>", phone.Do("tap invia"));
@@ -105,6 +114,12 @@ namespace GallaLor.Tests
 
 				Assert.Contains("AVVISO «Attenzione !!» Richiesta inviata <OK>", phone.Do("tap richiedi informazioni"));
 				Assert.Equal(ConfigProperties.URL_PROD_SITE + "/auto/4.html", (string)JObject.Parse(Server.Requests().Skip(requests).Single())["i"]);
+
+				phone.Do("answer OK");
+				Storage.SetString("user_name", " ");
+				var refused = phone.Do("tap richiedi informazioni");
+				Assert.Contains("AVVISO «Attenzione !!» " + Resx.AppResources.ERR001 + " <OK>", refused);
+				Assert.DoesNotContain("Richiesta inviata", phone.Do("answer OK"));
 			}
 		}
 
@@ -241,6 +256,10 @@ namespace GallaLor.Tests
 		{
 			using (var phone = Phone.Started()) {
 				var home = (BasePage)Shown;
+				phone.Device.Run(() => home.goTo(new ContattiPage()));
+				Assert.Contains("[0212345678]", phone.Do("screen"));
+				var back = phone.Do("back");
+				Assert.Single(System.Text.RegularExpressions.Regex.Matches(back, "Golf 1.6 TDI"));
 				phone.Device.Run(() => MessagingCenter.Send<BasePage, string>(home, "goTo", "id_sconosciuto"));
 				Assert.Same(home, Shown);
 				phone.Device.Run(() => MessagingCenter.Send<BasePage, string>(home, "goTo", RootPage.ID_HomePage));
