@@ -314,7 +314,7 @@ namespace GallaLor
 				// server's error.
 				if (response.Status != GenericResponse.StatusCode.OK)
 					return;
-				if (data == null || data.Status != Models.BaseResponseModel.StatusCode.OK || !string.IsNullOrEmpty (data.ErrCode)) {
+				if (data == null || data.Rifiutata ()) {
 					await DisplayAlert ("Attenzione !!", Models.BaseResponseModel.ErrorMessage (data?.ErrCode), "OK");
 					return;
 				}

@@ -237,7 +237,7 @@ namespace GallaLor
                 // server's error and the page stays open. Otherwise the page is popped.
                 if (vetrinaDetailRichiestaInviataResponse.Status != GenericResponse.StatusCode.OK)
                     return;
-                if (odataOggetto == null || odataOggetto.Status != Models.BaseResponseModel.StatusCode.OK || !String.IsNullOrEmpty(odataOggetto.ErrCode))
+                if (odataOggetto == null || odataOggetto.Rifiutata())
                 {
                     await DisplayAlert("Attenzione !!", Models.BaseResponseModel.ErrorMessage(odataOggetto?.ErrCode), "OK");
                     return;
