@@ -96,8 +96,6 @@ namespace AndroidHost
 
 		public IVisualElementRenderer RendererOf(VisualElement element) => renderers.TryGetValue(element, out var r) ? r : null;
 
-		public IReadOnlyList<AlertArguments> Alerts => alerts;
-
 		// Activities.
 
 		/// <summary>Starts the launcher activity, as tapping the app's icon does.</summary>
@@ -228,7 +226,7 @@ namespace AndroidHost
 			while (deadline.Elapsed < TimeSpan.FromSeconds(40)) {
 				while (queue.TryTake(out var next))
 					Execute(next);
-				Execute(() => Render(null));
+				Execute(() => Render());
 				if (queue.Count > 0)
 					continue;
 				var busy = HttpWatcher.Busy || TickerRunning || pendingTimers > 0;
@@ -359,11 +357,11 @@ namespace AndroidHost
 
 		Application FormsApp => (Top as FormsApplicationActivity)?.FormsApplication;
 
-		Entry Entry(string number) => Render(null).Entries[int.Parse(number) - 1];
+		Entry Entry(string number) => Render().Entries[int.Parse(number) - 1];
 
 		void Tap(string text)
 		{
-			var targets = Render(null).Targets;
+			var targets = Render().Targets;
 			// A label with no text yet, such as the file picker's folder before a listing, is tapped with no text.
 			var target = targets.FirstOrDefault(t => (t.Text ?? string.Empty) == text).Tap ?? targets.FirstOrDefault(t => t.Text?.Contains(text) == true).Tap;
 			if (target == null)

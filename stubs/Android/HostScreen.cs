@@ -43,7 +43,7 @@ namespace AndroidHost
 		/// <summary>The screen as text: header, content, open alert, what the device was asked to do, errors.</summary>
 		public string Screen()
 		{
-			var shot = Render(null);
+			var shot = Render();
 			if (Dialogs.Count > 0)
 				shot.Line(0, "AVVISO: " + Dialogs[0].Message + " " + string.Join(" ", Dialogs[0].Buttons.Select(b => "<" + b.Text + ">")));
 			if (alerts.Count > 0)
@@ -58,9 +58,9 @@ namespace AndroidHost
 			return shot.Text.ToString();
 		}
 
-		Snapshot Render(Snapshot shot)
+		Snapshot Render()
 		{
-			shot = shot ?? new Snapshot();
+			var shot = new Snapshot();
 			var top = Top;
 			if (top == null) {
 				shot.Line(0, "(nessuna attività aperta)");

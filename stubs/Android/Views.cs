@@ -297,7 +297,6 @@ namespace Android.Widget
 			}
 
 			public ImeAction ActionId { get; }
-			public bool Handled { get; set; }
 		}
 
 		public string Text { get; set; }
