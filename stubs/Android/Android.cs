@@ -1,5 +1,5 @@
 // Stand-in for Mono.Android (Android.App, .Content, .Content.PM, .Content.Res, .OS, .Preferences, .Provider,
-// .Runtime, .Util, .Graphics, Android.Manifest, Android.Resource): members that 002_GallaLorDroid calls, doing the
+// .Runtime, .Util, .Graphics, Android.Manifest, Android.Resource): members that GallaLor.Droid calls, doing the
 // host's work through AndroidHost.HostDevice.
 using System;
 using System.Collections.Generic;
