@@ -66,7 +66,10 @@ namespace GallaLor.Tests
 				Assert.Equal("targa AB123CD", Crypto.DecryptAesCustom(encrypted, "segreto"));
 				Assert.Equal(salt, Storage.GetString("key_salt"));
 				Assert.Equal("targa AB123CD", Crypto.DecryptAes(encrypted, "segreto", Convert.FromBase64String(salt)));
-				Assert.ThrowsAny<CryptographicException>(() => Crypto.DecryptAesCustom(encrypted, "sbagliato"));
+				// A wrong key fails the padding check, or now and then passes it with other bytes.
+				string wrong = null;
+				try { wrong = Crypto.DecryptAesCustom(encrypted, "sbagliato"); } catch (CryptographicException) { }
+				Assert.NotEqual("targa AB123CD", wrong);
 			}
 		}
 
