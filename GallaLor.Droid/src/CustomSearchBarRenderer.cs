@@ -29,7 +29,7 @@ namespace GallaLor.Droid
 			// Keeps the text field expanded instead of collapsing to an icon.
 			searchView.SetIconifiedByDefault(false);
 			var plateID = searchView.Context.Resources.GetIdentifier("android:id/search_plate", null, null);
-			var searchHinID = searchView.Context.Resources.GetIdentifier("android:id/search_src_text", null, null);
+			var searchTextID = searchView.Context.Resources.GetIdentifier("android:id/search_src_text", null, null);
 			var magIconID = searchView.Context.Resources.GetIdentifier("android:id/search_mag_icon", null, null);
 
 
@@ -37,7 +37,7 @@ namespace GallaLor.Droid
 			if (searchPlate != null)
 				searchPlate.SetBackgroundColor(Android.Graphics.Color.Rgb(255,255,255));
 
-			var searchText = (TextView)searchView.FindViewById(searchHinID);
+			var searchText = (TextView)searchView.FindViewById(searchTextID);
 			if (searchText != null)
 			{
 				searchText.SetTextColor(Android.Graphics.Color.Black);

@@ -140,11 +140,11 @@ namespace GallaLor.Droid
 			// Drops the last character, then cuts after the previous '/'. For example,
 			// "/mnt/sdcard/" becomes "/mnt/". At "/" the trimmed string has no '/', so nothing
 			// happens.
-			string _directoryFullName = _directory.FullName.Substring(0, _directory.FullName.Length - 1);
-			int lastSeparatorPosition = _directoryFullName.LastIndexOf ('/');
+			string directoryFullName = _directory.FullName.Substring(0, _directory.FullName.Length - 1);
+			int lastSeparatorPosition = directoryFullName.LastIndexOf ('/');
 
 			if(lastSeparatorPosition > -1){
-				RefreshFilesList (_directoryFullName.Substring (0, lastSeparatorPosition + 1));
+				RefreshFilesList (directoryFullName.Substring (0, lastSeparatorPosition + 1));
 			}
 		}
 	}

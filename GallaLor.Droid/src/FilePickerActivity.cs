@@ -33,10 +33,10 @@ namespace GallaLor.Droid
 			UpperLevelText = FindViewById<TextView> (Resource.Id.upperLevelText);
 
 			// Events
-			Fragment _f = SupportFragmentManager.Fragments[SupportFragmentManager.Fragments.Count - 1];
+			Fragment fragment = SupportFragmentManager.Fragments[SupportFragmentManager.Fragments.Count - 1];
 			// Takes the last fragment in the manager. The listener's cast requires it to be a
 			// FileListFragment.
-			UpperLevel.SetOnClickListener (new UpperLevelOnClickListener (_f));
+			UpperLevel.SetOnClickListener (new UpperLevelOnClickListener (fragment));
 		}
 
 		/**
@@ -62,15 +62,15 @@ namespace GallaLor.Droid
 
 		private class UpperLevelOnClickListener : Java.Lang.Object, View.IOnClickListener
 		{
-			private FileListFragment f;
+			private FileListFragment fragment;
 
-			public UpperLevelOnClickListener(Fragment _f)
+			public UpperLevelOnClickListener(Fragment fragment)
 			{
-				f = (FileListFragment)_f;
+				this.fragment = (FileListFragment)fragment;
 			}
 
 			public void OnClick(View v) {
-				f.GoToUpperLevel ();
+				fragment.GoToUpperLevel ();
 			}
 		}
 	}

@@ -50,18 +50,18 @@ namespace GallaLor
         BackgroundColor = Color.FromRgba (0, 0, 0, 180)
       };
 
-      var tapC = new Button {
+      var closeInfoServizio = new Button {
         Text = "Chiudi",
         HorizontalOptions = LayoutOptions.FillAndExpand,
         VerticalOptions = LayoutOptions.FillAndExpand,
         BackgroundColor = Color.Transparent
       };
-      tapC.Clicked += CloseInformativa;
+      closeInfoServizio.Clicked += CloseInformativa;
       
       // Close strip sits 20 in from each side with its bottom edge 20 above the parent's; on a
       // 400x800 parent it spans (20,740) to (380,780).
       infoPolizzaLayout.Children.Add (new StackLayout {
-        Children = {tapC},
+        Children = {closeInfoServizio},
         BackgroundColor = Color.White
       }, Constraint.RelativeToParent (p => 20), Constraint.RelativeToParent (p => p.Height - 60), Constraint.RelativeToParent (p => p.Width - 40), Constraint.RelativeToParent (p => 40));
 
@@ -108,7 +108,7 @@ namespace GallaLor
 
 		}
 
-		private void UnscribeMessaging()
+		private void UnsubscribeMessaging()
 		{
 			Xamarin.Forms.MessagingCenter.Unsubscribe<RootPage>(this, MessagingName());
 			Xamarin.Forms.MessagingCenter.Unsubscribe<object>(this, "openInformativa");
@@ -117,7 +117,7 @@ namespace GallaLor
 
 		#region Page overrides 
 		/// <summary>
-		/// Subscribes on every appearance; OnDisappearing runs UnscribeMessaging.
+		/// Subscribes on every appearance; OnDisappearing runs UnsubscribeMessaging.
 		/// </summary>
 		protected override void OnAppearing()
 		{
@@ -145,7 +145,7 @@ namespace GallaLor
 			}
 			base.OnDisappearing();
 			GC.Collect();
-			UnscribeMessaging();
+			UnsubscribeMessaging();
 		}
 
 		/// <summary>

@@ -72,13 +72,13 @@ namespace GallaLor
                 };
 
 
-                StackLayout y = new StackLayout
+                StackLayout activityIndicatorLayout = new StackLayout
                 {
                     Children = { activityIndicator },
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                 };
-                layout.Children.Add(y,
+                layout.Children.Add(activityIndicatorLayout,
                     Constraint.Constant(0),
                     Constraint.RelativeToParent((parent) => { return parent.Height / 2 - 20; }),
                     Constraint.RelativeToParent((parent) => { return parent.Width; }),
@@ -115,13 +115,13 @@ namespace GallaLor
                 };
 
 
-                StackLayout y = new StackLayout
+                StackLayout activityIndicatorLayout = new StackLayout
                 {
                     Children = { activityIndicator },
                     VerticalOptions = LayoutOptions.CenterAndExpand,
                     HorizontalOptions = LayoutOptions.CenterAndExpand,
                 };
-                layout.Children.Add(y,
+                layout.Children.Add(activityIndicatorLayout,
                     Constraint.Constant(0),
                     Constraint.RelativeToParent((parent) => { return parent.Height / 2 - 20; }),
                     Constraint.RelativeToParent((parent) => { return parent.Width; }),

@@ -484,8 +484,8 @@ namespace GallaLor
 			
 
 			
-			RelativeLayout nomeLayout = new RelativeLayout () { VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.FillAndExpand , };
-			nomeLayout.Children.Add( new StackLayout () { Orientation = StackOrientation.Vertical, VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill , Spacing = 0, Padding = 0, Children = { new Label() { Text = "telefono*" , Style = labelStyle } , TelefonoEntry }, }, 
+			RelativeLayout telefonoTargaLayout = new RelativeLayout () { VerticalOptions = LayoutOptions.Start, HorizontalOptions = LayoutOptions.FillAndExpand , };
+			telefonoTargaLayout.Children.Add( new StackLayout () { Orientation = StackOrientation.Vertical, VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill , Spacing = 0, Padding = 0, Children = { new Label() { Text = "telefono*" , Style = labelStyle } , TelefonoEntry }, }, 
                                                                                                                                                                     Constraint.RelativeToParent ((RelativeLayout p) => 
 			{ 
 				return 0;
@@ -507,7 +507,7 @@ namespace GallaLor
 			})
 			);
 			
-			nomeLayout.Children.Add( new StackLayout () { Orientation = StackOrientation.Vertical, VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill , Spacing = 0, Padding = 0, Children = { TargaEntry }, }, 
+			telefonoTargaLayout.Children.Add( new StackLayout () { Orientation = StackOrientation.Vertical, VerticalOptions = LayoutOptions.Fill, HorizontalOptions = LayoutOptions.Fill , Spacing = 0, Padding = 0, Children = { TargaEntry }, }, 
                                         Constraint.RelativeToParent ((RelativeLayout p) => 
 			{ 
 				return (p.Width / 7) * 4;
@@ -623,7 +623,7 @@ namespace GallaLor
 
 			mainLayout = new RelativeLayout() { VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand};
 			
-			StackLayout outerStack = new StackLayout() { Padding = 20, VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand , Orientation = StackOrientation.Vertical , Spacing = 0 , Children = { titolo , new Label() { Text = "nome*" , Style = labelStyle } , NomeEntry , new Label() { Text = "cognome*" , Style = labelStyle } , CognomeEntry , RagioneSocialeEntry , new Label() { Text = "email*" , Style = labelStyle } , EmailEntry  ,  nomeLayout , trattamentoDatiLayout , confermaAnnullaLayout} };
+			StackLayout outerStack = new StackLayout() { Padding = 20, VerticalOptions = LayoutOptions.FillAndExpand, HorizontalOptions = LayoutOptions.FillAndExpand , Orientation = StackOrientation.Vertical , Spacing = 0 , Children = { titolo , new Label() { Text = "nome*" , Style = labelStyle } , NomeEntry , new Label() { Text = "cognome*" , Style = labelStyle } , CognomeEntry , RagioneSocialeEntry , new Label() { Text = "email*" , Style = labelStyle } , EmailEntry  ,  telefonoTargaLayout , trattamentoDatiLayout , confermaAnnullaLayout} };
 
 			Image backImage = new Image() { Aspect=Aspect.AspectFill , Source = ImageSource.FromFile("my_profile_bg.jpg") };
 			

@@ -39,9 +39,9 @@ namespace GallaLor
 		{
 			menuPage = new MenuPage ();
 
-			// A deselection raises ItemSelected with a null item, which showAlertFormDialog
+			// A deselection raises ItemSelected with a null item, which onMenuItemSelected
 			// ignores.
-			menuPage.Menu.ItemSelected += (sender, e) => showAlertFormDialog (e.SelectedItem as MenuItem);
+			menuPage.Menu.ItemSelected += (sender, e) => onMenuItemSelected (e.SelectedItem as MenuItem);
 
 			Master = menuPage;
 
@@ -106,7 +106,7 @@ namespace GallaLor
 			// Every handler added in SubscribeMessaging must be removed here with the same sender
 			// type and message name, or a handler stays registered and fires again after the next
 			// OnAppearing subscribes once more.
-			UnscribeMessaging ();
+			UnsubscribeMessaging ();
 
 		}
 
@@ -419,7 +419,7 @@ namespace GallaLor
 		}
 			
 
-		async void showAlertFormDialog(MenuItem menu)
+		async void onMenuItemSelected(MenuItem menu)
 		{
 			if (menu == null) {
 				return;
@@ -450,7 +450,7 @@ namespace GallaLor
 
 		}
 
-		void UnscribeMessaging()
+		void UnsubscribeMessaging()
 		{
 
 			MessagingCenter.Unsubscribe<ViewModel> (this, LPMessages.GOTO_HOME);
