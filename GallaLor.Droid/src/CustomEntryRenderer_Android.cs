@@ -58,7 +58,7 @@ namespace GallaLor.Droid
 
 			//Border
 
-			if ((int)Build.VERSION.SdkInt < 16) {
+			if (Build.VERSION.SdkInt < BuildVersionCodes.JellyBean) {
 
 				// API levels below 16 use the older SetBackgroundDrawable call.
 				Control.SetBackgroundDrawable (Resources.GetDrawable (Resource.Drawable.input_field_gray));

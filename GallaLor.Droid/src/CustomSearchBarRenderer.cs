@@ -35,7 +35,7 @@ namespace GallaLor.Droid
 
 			var searchPlate = searchView.FindViewById(plateID);
 			if (searchPlate != null)
-				searchPlate.SetBackgroundColor(Android.Graphics.Color.Rgb(255,255,255));
+				searchPlate.SetBackgroundColor(Android.Graphics.Color.White);
 
 			var searchText = (TextView)searchView.FindViewById(searchTextID);
 			if (searchText != null)

@@ -25,7 +25,7 @@ namespace GallaLor.Droid
 				return false;
 			}
 
-			return ((int)fsi.Attributes & (int)System.IO.FileAttributes.Directory) == (int)System.IO.FileAttributes.Directory;
+			return (fsi.Attributes & System.IO.FileAttributes.Directory) == System.IO.FileAttributes.Directory;
 		}
 
 		public static bool IsFile (this FileSystemInfo fsi)
@@ -47,7 +47,7 @@ namespace GallaLor.Droid
 			}
 
 			// Hide hidden items
-			bool isHidden = ((int)fsi.Attributes & (int)System.IO.FileAttributes.Hidden) == (int)System.IO.FileAttributes.Hidden;
+			bool isHidden = (fsi.Attributes & System.IO.FileAttributes.Hidden) == System.IO.FileAttributes.Hidden;
 
 			return !isHidden;
 		}

@@ -84,8 +84,7 @@ namespace GallaLor.Droid
 
         public void permissionWrite()
 		{
-			int hasPermission = (int)CheckSelfPermission (Android.Manifest.Permission.ReadExternalStorage);
-			if (hasPermission != (int)Permission.Granted) 
+			if (CheckSelfPermission (Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted) 
 			{
 				try {
 						RequestPermissions (new[] { 
@@ -107,9 +106,8 @@ namespace GallaLor.Droid
 			if (XLabs.Ioc.Resolver.Resolve<XLabs.Platform.Device.IDevice> () .Id.ToUpper ().Equals ("0123456789ABCDEF"))
 				return true;
 
-			if ((int)Android.OS.Build.VERSION.SdkInt >= 23) {
-				int hasPermission = (int)CheckSelfPermission (Android.Manifest.Permission.ReadExternalStorage);
-				if (hasPermission != (int)Permission.Granted) {
+			if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.M) {
+				if (CheckSelfPermission (Android.Manifest.Permission.ReadExternalStorage) != Permission.Granted) {
 					try {
 						RequestPermissions (new[] { 
 							Android.Manifest.Permission.ReadExternalStorage,

@@ -71,13 +71,10 @@ namespace GallaLor
 				this.client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", SessionObject.Instance.BasicToken);
 			}
 
-			long inizio = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-
 
 			try
 			{
 				HttpResponseMessage responseM = await this.client.GetAsync(servicePath + ToQueryString(parameters, true));
-				long fine = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 
 
 				if (responseM.IsSuccessStatusCode)
@@ -109,7 +106,7 @@ namespace GallaLor
 						{
 							// A deserialization failure lands in the outer catch: an alert is sent
 							// and Status is not set to OK.
-							response.data = (T)JsonConvert.DeserializeObject<T>(contentString);
+							response.data = JsonConvert.DeserializeObject<T>(contentString);
 						}
 
 					}
@@ -170,12 +167,9 @@ namespace GallaLor
 				this.client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", SessionObject.Instance.BasicToken);
 			}
 
-			long inizio = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-
 			try
 			{
 				HttpResponseMessage responseM = await this.client.GetAsync(servicePath + ToQueryString(parameters, true));
-				long fine = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 
 				if (responseM.IsSuccessStatusCode)
 				{
@@ -194,9 +188,6 @@ namespace GallaLor
 
 						response.Status = GenericResponse.StatusCode.OK;
 						stream.Dispose();
-						stream = null;
-						byteArray = null;
-						ser = null;
 
 					}
 				}
@@ -261,12 +252,9 @@ namespace GallaLor
             string allKeys = string.Join(";", alle);
 
 
-			long inizio = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
-
 			try
 			{
 				HttpResponseMessage responseM = await this.client.PostAsync(servicePath,DictionaryToMultipartContent(parameters));
-				long fine = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 
 				if (responseM.IsSuccessStatusCode)
 				{
@@ -280,7 +268,7 @@ namespace GallaLor
 					{
 						response.Status = GenericResponse.StatusCode.OK;
 						try{
-						response.data = (T)JsonConvert.DeserializeObject<T>(contentString);
+						response.data = JsonConvert.DeserializeObject<T>(contentString);
 						}
 						catch (Exception ex)
 						{
@@ -336,12 +324,10 @@ namespace GallaLor
 				this.client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", SessionObject.Instance.BasicToken);
 			}
 
-			long inizio = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 			try
 			{
 
 				byteArray = await this.client.GetByteArrayAsync(path);
-				long fine = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
 
 				// An empty body is marked INTERNAL_ERROR without an alert. After an exception data
 				// stays null.

@@ -95,11 +95,9 @@ namespace GallaLor
 
         public bool IsCacheValid()
         {
-            // A tick is 100 ns, so dividing by 10000 gives milliseconds. CacheStart must hold
-            // DateTime.Now ticks divided the same way.
-            var now = DateTime.Now.Ticks / 10000L;
-            var ret = now - CacheStart <= ConfigProperties.CACHE_MILLIS;
-            return ret;
+            // CacheStart must hold DateTime.Now ticks divided the same way.
+            var now = DateTime.Now.Ticks / TimeSpan.TicksPerMillisecond;
+            return now - CacheStart <= ConfigProperties.CACHE_MILLIS;
         }
         public LPPagePath NavPath;
         public bool openFormCustomerFromLink;

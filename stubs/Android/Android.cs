@@ -72,7 +72,7 @@ namespace Android.Graphics
 		public int G { get; }
 		public int B { get; }
 
-		public static Color Rgb(int r, int g, int b) => new Color(r, g, b);
+		public static Color White => new Color(255, 255, 255);
 		public static Color Black => new Color(0, 0, 0);
 		public static Color Gray => new Color(136, 136, 136);
 
@@ -245,8 +245,7 @@ namespace Android.OS
 	public enum BuildVersionCodes
 	{
 		JellyBean = 16,
-		M = 23,
-		N = 24
+		M = 23
 	}
 
 	public static class Build
