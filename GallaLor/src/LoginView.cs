@@ -386,11 +386,11 @@ namespace GallaLor
             infoPolizza = new WebView() {BackgroundColor = Xamarin.Forms.Color.White, Source = DependencyService.Get<IBaseUrl>().Get() + "/PrivacyPolicy.html"};
 			
 			//DISPLAY
-			RelativeLayout secondLayout = new RelativeLayout() { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Xamarin.Forms.Color.White };
+			RelativeLayout infoPolizzaHolder = new RelativeLayout() { HorizontalOptions = LayoutOptions.FillAndExpand, VerticalOptions = LayoutOptions.FillAndExpand, BackgroundColor = Xamarin.Forms.Color.White };
 						
-			secondLayout.Children.Add( infoPolizza, Constraint.RelativeToParent ((RelativeLayout p) => {  return (10);}), Constraint.RelativeToParent ((RelativeLayout p) => {  return (10);}), Constraint.RelativeToParent ((RelativeLayout p) => {return p.Width- 20;}), Constraint.RelativeToParent ((RelativeLayout p) => {return p.Height - 10;}));
+			infoPolizzaHolder.Children.Add( infoPolizza, Constraint.RelativeToParent ((RelativeLayout p) => {  return (10);}), Constraint.RelativeToParent ((RelativeLayout p) => {  return (10);}), Constraint.RelativeToParent ((RelativeLayout p) => {return p.Width- 20;}), Constraint.RelativeToParent ((RelativeLayout p) => {return p.Height - 10;}));
 			
-			infoPolizzaLayout.Children.Add( secondLayout, Constraint.RelativeToParent ((RelativeLayout p) => {  return (20);}), Constraint.RelativeToParent ((RelativeLayout p) => {  return (20);}), Constraint.RelativeToParent ((RelativeLayout p) => {return p.Width- 40;}), Constraint.RelativeToParent ((RelativeLayout p) => {return p.Height - 80;}));
+			infoPolizzaLayout.Children.Add( infoPolizzaHolder, Constraint.RelativeToParent ((RelativeLayout p) => {  return (20);}), Constraint.RelativeToParent ((RelativeLayout p) => {  return (20);}), Constraint.RelativeToParent ((RelativeLayout p) => {return p.Width- 40;}), Constraint.RelativeToParent ((RelativeLayout p) => {return p.Height - 80;}));
 			
 			
 			infoPolizzaLayout.IsVisible = true;
